@@ -140,7 +140,8 @@ public class Arrow : MonoBehaviour
     void OnCollisionEnter(Collision other)
     {
         float y = 0;
-        // Any solid contact stops the wind for good, including Wall, apple, body and target.
+        // Any solid contact stops the wind for the rest of this arrow's flight, including Wall, apple,
+        // body and target; CreateArrow turns it on again for the next arrow.
         gameManagerScript.applyWindForce = false;
 
         if (other.transform.name == "Wall")
