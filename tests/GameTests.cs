@@ -79,6 +79,7 @@ public class GameTests
     public void Balloon_PopsAndIsPaidAtTheWall()
     {
         GameManager manager = Start();
+        Assert.False(manager.balloon.activeSelf);
         manager.SetupLevel(1, true);
         Scene.Shoot("balloon");
         Assert.Equal((100, 0, 1, 7), Counts(manager));
