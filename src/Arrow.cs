@@ -233,13 +233,19 @@ public class Arrow : MonoBehaviour
             OnTargetCollision(other, y);
         }
 
-        // Coins needed are rounded up in groups of 50: 120 gives 2 rem 20, so 3 arrows are needed.
-        int monedasActualJuego = (gameManagerScript.reqActualMonedas / 50);
-        if (gameManagerScript.reqActualMonedas % 50 != 0)
+        // Coins needed, less what this hit pays when its fade ends, are rounded up in groups of 50:
+        // 120 gives 2 rem 20, so 3 arrows are needed.
+        int monedasPendientes = Mathf.Max(0, gameManagerScript.reqActualMonedas - actualScore);
+        int monedasActualJuego = (monedasPendientes / 50);
+        if (monedasPendientes % 50 != 0)
             monedasActualJuego++;
+        // An apple hit pays its apple when its fade ends too; after the Wall the next arrow is
+        // already handed out, so it counts with the ones left.
+        int manzanasPendientes = Mathf.Max(0, gameManagerScript.reqActualManzanas - (targetTypeName == "apple" ? 1 : 0));
+        int arrowsLeft = gameManagerScript.actualArrowQuantity + (other.transform.name == "Wall" ? 1 : 0);
 
         //game over evaluation
-        if (gameManagerScript.actualArrowQuantity < (monedasActualJuego + gameManagerScript.reqActualGlobos + gameManagerScript.reqActualManzanas))
+        if (arrowsLeft < (monedasActualJuego + gameManagerScript.reqActualGlobos + manzanasPendientes))
         {
             gameManagerScript.UpdateGuiGameOver_status();
 
@@ -265,7 +271,7 @@ public class Arrow : MonoBehaviour
 
         // Only this widest band freezes and parents the arrow; a hit outside it scores 0 but still
         // fades and pays.
-        if (y < 1.48557f && y > -1.375244)
+        if (y < 1.48557f && y > -1.45483f)
         {
             arrowRigidBody.transform.parent = other.transform;
 
@@ -279,7 +285,7 @@ public class Arrow : MonoBehaviour
 
         // The bands are checked from widest to narrowest, so each inner band overwrites the score:
         // 10, 20, 30, 40, then 50.
-        if (y < 1.124631 && y > -1.45483f)
+        if (y < 1.124631 && y > -1.375244)
         {
             actualScore = 20;
         }

@@ -127,6 +127,7 @@ public class GameTests
     [Theory]
     [InlineData(1.5f, 0)]
     [InlineData(1.4f, 10)]
+    [InlineData(-1.42f, 10)]
     [InlineData(1.1f, 20)]
     [InlineData(0.8f, 30)]
     [InlineData(0.4f, 40)]
@@ -140,15 +141,18 @@ public class GameTests
     }
 
     [Theory]
-    [InlineData(50, false)]
-    [InlineData(51, true)]
-    public void GameOverRule_CountsCoinsInGroupsOf50(int coins, bool over)
+    [InlineData(50, 0, "upper", false)]
+    [InlineData(51, 0, "upper", true)]
+    [InlineData(100, 0, "target:0", false)]
+    [InlineData(50, 1, "apple", false)]
+    [InlineData(50, 0, "wall", false)]
+    public void GameOverRule_CountsCoinsInGroupsOf50_TheHitToBePaidAndTheNextArrow(int coins, int apples, string shot, bool over)
     {
         GameManager manager = Start();
         manager.reqActualMonedas = coins;
-        manager.reqActualManzanas = 0;
+        manager.reqActualManzanas = apples;
         manager.actualArrowQuantity = 1;
-        Scene.Shoot("upper");
+        Scene.Shoot(shot);
         Assert.Equal(over, manager.gameState == GameManager.GameStates.over);
     }
 
