@@ -31,7 +31,7 @@ public class Arrow : MonoBehaviour
         float fadeOutDuration = 2f;
         // Fade rate in alpha per second: 1 / 2 = 0.5, so a stuck arrow fades from 1 to 0 in about
         // two seconds.
-        life_loss = 1f / fadeOutDuration; ;
+        life_loss = 1f / fadeOutDuration;
 
         alpha = 1.0f;
     }
@@ -318,7 +318,7 @@ public class Arrow : MonoBehaviour
 
         Debug.Log("Y VALUE IS: " + y);
 
-        GameObject risingTextGo = Instantiate(risingText, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+        GameObject risingTextGo = Instantiate(risingText, Vector3.zero, Quaternion.identity);
         risingTextGo.transform.position = other.transform.position + new Vector3(-1, 1, 0);
         risingTextGo.transform.name = "Texto de puntaje";
 
