@@ -139,7 +139,6 @@ public class Arrow : MonoBehaviour
 
     void OnCollisionEnter(Collision other)
     {
-        float y = 0;
         // Any solid contact stops the wind for the rest of this arrow's flight, including Wall, apple,
         // body and target; CreateArrow turns it on again for the next arrow.
         gameManagerScript.applyWindForce = false;
@@ -230,7 +229,7 @@ public class Arrow : MonoBehaviour
         if (other.transform.name == "target")
         {
             targetTypeName = "target";
-            OnTargetCollision(other, y);
+            OnTargetCollision(other);
         }
 
         // Coins needed, less what this hit pays when its fade ends, are rounded up in groups of 50:
@@ -259,14 +258,13 @@ public class Arrow : MonoBehaviour
     }
 
     /// <summary>
-    /// The y argument is overwritten at once; only the contact height relative to the target's
-    /// centre is used.
+    /// Scores the hit by the contact height relative to the target's centre.
     /// </summary>
-    void OnTargetCollision(Collision other, float y)
+    void OnTargetCollision(Collision other)
     {
         gameManagerScript.OnTargetFound();
 
-        y = other.contacts[0].point.y;
+        float y = other.contacts[0].point.y;
         y -= other.transform.position.y;
 
         // Only this widest band freezes and parents the arrow; a hit outside it scores 0 but still
